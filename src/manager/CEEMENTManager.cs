@@ -5,6 +5,7 @@ using com.hp.btb.cee.util;
 using com.hp.btb.cee.transport;
 using com.hp.btb.cee.lanucher;
 using com.hp.btb.cee.configurator;
+using com.hp.btb.cee.builder;
 
 //for XML parsing
 using System.Xml;
@@ -26,13 +27,13 @@ namespace com.hp.btb.cee.manager
         //config data
         private const string CEEMENT_ON_STATE = "on";
 
-        private const string STATE_CONFIG_PARAM_NAME = "state";
-        private const string SCHEDULE_INTERVAL_CONFIG_PARAM_NAME = "nextrunday";
-        private const string EXPIRY_PERIOD_CONFIG_PARAM_NAME = "expiryday";
-        private const string MAX_FILE_SIZE_CONFIG_PARAM_NAME = "maxfilesize";
-        private const string MAX_REPO_SIZE_CONFIG_PARAM_NAME = "maxreposize";
-        private const string MAX_REQUEST_PARAM_NAME = "maxreqnum";
-        private const string CONFIG_TIMESTAMP_PARAM_NAME = "ceement-config-timestamp";
+        internal const string STATE_CONFIG_PARAM_NAME = "state";
+        internal const string SCHEDULE_INTERVAL_CONFIG_PARAM_NAME = "nextrunday";
+        internal const string EXPIRY_PERIOD_CONFIG_PARAM_NAME = "expiryday";
+        internal const string MAX_FILE_SIZE_CONFIG_PARAM_NAME = "maxfilesize";
+        internal const string MAX_REPO_SIZE_CONFIG_PARAM_NAME = "maxreposize";
+        internal const string MAX_REQUEST_PARAM_NAME = "maxreqnum";
+        internal const string CONFIG_TIMESTAMP_PARAM_NAME = "ceement-config-timestamp";
 
         private const string MUTEX_NAME = "CEEMUTEX";
         private static Mutex mutex = null;
@@ -175,7 +176,7 @@ namespace com.hp.btb.cee.manager
                 bool CheckOnSchedule = false;
                 bool CheckOnConnect = false;
 
-                if (DateTime.Now >= mNextRunDate)
+                if (DateTime.Now < mNextRunDate)
                     CheckOnSchedule = true;
 
                 if (string.Compare(launchId, ON_SCHEDULE_LAUNCH_ID, true, EN_US_CI) != 0)
@@ -193,7 +194,7 @@ namespace com.hp.btb.cee.manager
                     LoggingUtil.writeLineInfo("Clean up OnConnect task");
                     int taskOnConnectCount = 0;
                     string fullCmdLine = null;
-                    bool result = this.mLaunchManager.cancelOnConnect(ON_CONNECT_LAUNCH_ID, out fullCmdLine, out taskOnConnectCount);
+                    bool result = this.mLaunchManager.cancelOnConnect(ON_CONNECT_LAUNCH_ID, ref fullCmdLine, ref taskOnConnectCount);
                     serverAccessState = SERVER_ACCESS_STATE.NEED_TO_CHECK;
                     LoggingUtil.writeLineInfo("Overwriting ServerAccessState : SERVER_ACCESS_STATE.NEED_TO_CHECK");
                     CheckOnConnect = false;
@@ -203,7 +204,7 @@ namespace com.hp.btb.cee.manager
                     string fullCmdLine = null;
 
                     serverAccessState = SERVER_ACCESS_STATE.NO_ACCESS;
-                    if (this.mLaunchManager.cancelOnConnect(ON_CONNECT_LAUNCH_ID, out fullCmdLine, out taskOnConnectCount)) {
+                    if (this.mLaunchManager.cancelOnConnect(ON_CONNECT_LAUNCH_ID, ref fullCmdLine, ref taskOnConnectCount)) {
                         CheckOnConnect = true;
                     } else {
                         CheckOnConnect = false;
@@ -301,7 +302,7 @@ namespace com.hp.btb.cee.manager
                         }
 
                         LoggingUtil.writeLineInfo("Sending a request to get latest configuration parameters");
-                        sendStatus = mTransporter.SendData(payloadNode, out node, mCompress, getCurrentTimeStamp());
+                        sendStatus = mTransporter.SendData(payloadNode, ref node, mCompress, getCurrentTimeStamp());
                         switch (sendStatus) {
                             case Transporter.SendStatus.eOK:
                                 //delete the file that's sent to the server
@@ -366,7 +367,7 @@ namespace com.hp.btb.cee.manager
                     LoggingUtil.writeLineInfo("Start processing data for " + key.ID);
                     payloadNode = repository.getNextPayload();
                     while (payloadNode!=null) {
-                        switch (sendStatus = mTransporter.SendData(payloadNode, out node, mCompress, mConfigTimestamp.ToShortDateString())) {
+                        switch (sendStatus = mTransporter.SendData(payloadNode, ref node, mCompress, mConfigTimestamp.ToShortDateString())) {
                             case Transporter.SendStatus.eOK:
                                 LoggingUtil.writeLineInfo("Sent payload");
                                 repository.deleteCurrFile();

@@ -30,7 +30,8 @@ namespace com.hp.btb.cee.util
 			{
 				using (next = getSubKey(parent, keyStr, create))
 				{
-					ret = getLastSubKey(next, keys, create);
+					if (next != null)
+						ret = getLastSubKey(next, keys, create);
 				}
 			}
 			return ret;
