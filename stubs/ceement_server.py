@@ -46,7 +46,7 @@ class Handler(http.server.BaseHTTPRequestHandler):
             count = len(os.listdir(self.server.folder))
             with open(os.path.join(self.server.folder, "request-%d.xml" % (count + 1)), "w") as f:
                 f.write(request)
-        except (ValueError, OSError, ET.ParseError) as e:
+        except (ValueError, OSError, EOFError, zlib.error, ET.ParseError) as e:
             sys.stderr.write("ceement_server: refused a request: %s\n" % e)
             status = "error"
         answer = '<ceement-response status_code="%s"><payload><config%s/></payload></ceement-response>' % (

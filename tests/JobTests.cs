@@ -54,8 +54,8 @@ namespace com.hp.btb.cee.tests
 			machine.Start(out first, null, "", "advisor");
 			machine.Start(out second, null, "", "advisor");
 			Regex profile = new Regex(@"profile=([0-9a-f-]{36})\|en\|us\|1\|");
-			Assert.Equal(profile.Match(first).Groups[1].Value, profile.Match(second).Groups[1].Value);
 			Assert.True(profile.IsMatch(first), first);
+			Assert.Equal(profile.Match(first).Groups[1].Value, profile.Match(second).Groups[1].Value);
 
 			Machine unseeded = new Machine();
 			string log;

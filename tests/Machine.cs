@@ -73,6 +73,7 @@ namespace com.hp.btb.cee.tests
 			info.Environment["CEEMENT_CONFIG"] = config;
 			info.Environment["http_proxy"] = proxy ?? "";
 			info.Environment.Remove("XDG_DATA_HOME");
+			info.Environment.Remove("no_proxy");
 			for (int i = 0; i + 1 < extra.Length; i += 2)
 				info.Environment[extra[i]] = extra[i + 1];
 
