@@ -200,7 +200,9 @@ namespace com.hp.btb.cee.manager
 						try
 						{
 							deleteFile(fi1);
-							size -= filesize;
+							fi1.Refresh();
+							if (!fi1.Exists)
+								size -= filesize;
 						}
 						catch(Exception e)
 						{
@@ -246,7 +248,7 @@ namespace com.hp.btb.cee.manager
 
 		private ArrayList getSortedFileInfoList()
 		{
-			ArrayList fileInfoList = null;
+			ArrayList fileInfoList = new ArrayList();
 			try
 			{
 				FileInfo[] fiList = mDi.GetFiles("*." + mFReader.ValidExt);
@@ -265,7 +267,7 @@ namespace com.hp.btb.cee.manager
 				LoggingUtil.writeLineError("Error sorting files: " + e.ToString());
 			}
 
-			// Null when listing fails; callers then throw on Count.
+			// Empty when listing fails, so callers find no files.
 			return fileInfoList;
 		}
 
