@@ -192,19 +192,19 @@ namespace com.hp.btb.cee.manager
                 if (string.Compare(launchId, ON_CONNECT_LAUNCH_ID, true, EN_US_CI) == 0) {
                     //remove the connect task
                     LoggingUtil.writeLineInfo("Clean up OnConnect task");
-                    int taskOnConnectCount = 0;
-                    string fullCmdLine = null;
-                    bool result = this.mLaunchManager.cancelOnConnect(ON_CONNECT_LAUNCH_ID, ref fullCmdLine, ref taskOnConnectCount);
+                    int errorCode = 0;
+                    string errorDescription = null;
+                    this.mLaunchManager.cancelOnConnect(ON_CONNECT_LAUNCH_ID, ref errorDescription, ref errorCode);
                     serverAccessState = SERVER_ACCESS_STATE.NEED_TO_CHECK;
                     LoggingUtil.writeLineInfo("Overwriting ServerAccessState : SERVER_ACCESS_STATE.NEED_TO_CHECK");
                     CheckOnConnect = false;
                 } else if (this.mLaunchManager.hasOnConnect(ON_CONNECT_LAUNCH_ID) ) {
                     LoggingUtil.writeLineInfo("There's OnConnect job. Removing the job...");
-                    int taskOnConnectCount = 0;
-                    string fullCmdLine = null;
+                    int errorCode = 0;
+                    string errorDescription = null;
 
                     serverAccessState = SERVER_ACCESS_STATE.NO_ACCESS;
-                    if (this.mLaunchManager.cancelOnConnect(ON_CONNECT_LAUNCH_ID, ref fullCmdLine, ref taskOnConnectCount)) {
+                    if (this.mLaunchManager.cancelOnConnect(ON_CONNECT_LAUNCH_ID, ref errorDescription, ref errorCode)) {
                         CheckOnConnect = true;
                     } else {
                         CheckOnConnect = false;
