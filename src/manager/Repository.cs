@@ -141,7 +141,7 @@ namespace com.hp.btb.cee.manager
 			{
 				FileInfo tempFI = (FileInfo)mCurrFileList[index];
 				LoggingUtil.writeLineInfo("Delete current file, " + tempFI.Name);
-				deleteFile((FileInfo) mCurrFileList[index]);
+				deleteFile(tempFI);
 			}
 		}
 
