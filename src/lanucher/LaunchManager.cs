@@ -19,7 +19,7 @@ namespace com.hp.btb.cee.lanucher
     /// </summary>
     private const int MDL_STR  = 256;
     private const int MAX_STR  = 1024;
-    [DllImport("CeeUtil.dll")] private static extern bool   _startBitsJob (string _path_url, string _path_remoute_file, string _path_exe, string _job_name, string _param_exe );
+    [DllImport("CeeUtil.dll")] private static extern bool   _startBitsJob (string _path_url, string _path_remote_file, string _path_exe, string _job_name, string _param_exe );
     [DllImport("CeeUtil.dll")] private static extern bool   _startSchedulerJob (string _path_exe, string _job_name, string _param_exe , int _year, int _month, int _day, int _hour, int _minute);
     [DllImport("CeeUtil.dll")] private static extern bool   _cleanBitsJob      (string job_name_id, StringBuilder objSBDescription, ref int _error_code);
     [DllImport("CeeUtil.dll")] private static extern bool   _cleanSchedulerJob (string job_name_id);
@@ -38,9 +38,9 @@ namespace com.hp.btb.cee.lanucher
   		// domain's friendly name.
   		string _path_exe        = AppDomain.CurrentDomain.BaseDirectory + AppDomain.CurrentDomain.FriendlyName;
 			// Local file the connect job downloads the url into, under the user's profile folder.
-			string _path_since_file = Environment.GetEnvironmentVariable("USERPROFILE") + "\\hpTemp.txt";
+			string _path_local_file = Environment.GetEnvironmentVariable("USERPROFILE") + "\\hpTemp.txt";
        
-			return _startBitsJob( _http_url, _path_since_file, _path_exe,  job_name_id,  _param_exe );
+			return _startBitsJob( _http_url, _path_local_file, _path_exe,  job_name_id,  _param_exe );
 	    	    
     }
     

@@ -499,10 +499,10 @@ namespace com.hp.btb.cee.manager
             payloadBuffer.Append("<session-tracking-info appName=\"CEE\">").Append("<attribute name=\"sync\" value=\"1\"/>").Append("</session-tracking-info>");
             payloadBuffer.Append("</payload>");
 
-            XmlDocument xDoc1 = new XmlDocument();
-            xDoc1.LoadXml(payloadBuffer.ToString());
+            XmlDocument xDoc = new XmlDocument();
+            xDoc.LoadXml(payloadBuffer.ToString());
 
-            XmlNodeList nodeList = xDoc1.GetElementsByTagName("payload");
+            XmlNodeList nodeList = xDoc.GetElementsByTagName("payload");
             return nodeList[0];
         }
 

@@ -23,7 +23,7 @@ namespace com.hp.btb.cee.transport
 
 		private string urlRqst_;
 		private string uuidRqst_;
-		private string launguageRqst_;
+		private string languageRqst_;
 		private string countryRqst_;
 		private string tapiCodRqst_;
 		private int maxCountRqst_;
@@ -38,7 +38,7 @@ namespace com.hp.btb.cee.transport
 		{
 			urlRqst_		= _server_url;
 			uuidRqst_		= _system_uuid;
-			launguageRqst_	= _language;
+			languageRqst_	= _language;
 			countryRqst_	= _country;
 			tapiCodRqst_	= _country_tapi_cod;
 			maxCountRqst_	= _max_request;
@@ -237,7 +237,7 @@ namespace com.hp.btb.cee.transport
             
 			// The client version uses only major.minor of the entry assembly.
 			body_buffer += string.Format("<client-info ceement-version=\"{6}\" ceement-config-timestamp=\"{0}\" uuid=\"{1}\" lang=\"{2}\" country=\"{3}\" TAPI=\"{4}\" OS=\"{5}\"/>",
-			                              _config_timestamp, uuidRqst_,launguageRqst_,countryRqst_,tapiCodRqst_,operationSys_,version_);
+			                              _config_timestamp, uuidRqst_,languageRqst_,countryRqst_,tapiCodRqst_,operationSys_,version_);
 			body_buffer += " </header>";
 			body_buffer += _payload_node.OuterXml;
 
