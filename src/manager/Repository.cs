@@ -254,7 +254,6 @@ namespace com.hp.btb.cee.manager
 				FileInfo[] fiList = mDi.GetFiles("*." + mFReader.ValidExt);
 				if (fiList != null)
 				{
-					fileInfoList = new ArrayList();
 					for (int i = 0 ; i < fiList.Length ; i++)
 					{
 						fileInfoList.Add(fiList[i]);
